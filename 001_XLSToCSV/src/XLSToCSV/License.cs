@@ -1,0 +1,13 @@
+using System;
+using System.IO;
+
+namespace LicenseHelper
+{
+    public static class License
+    {
+        public const string Key2 = "LICENSE_KEY_PLACEHOLDER";
+
+        public static Stream LStream2 = new MemoryStream(Convert.FromBase64String(Key2));
+
+    }
+}
