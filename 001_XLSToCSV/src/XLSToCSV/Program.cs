@@ -21,6 +21,11 @@ namespace XLSToCSV
                 return 0;
             }
 
+            return Run(args);
+        }
+
+        public static int Run(string[] args)
+        {
             int result = 0;
 
             Console.WriteLine("XLSToCSV v1.01 -= Northwind Labs =-\r\n");
