@@ -85,6 +85,11 @@ namespace OCRPDF
 
 			}
 
+			return Run(args);
+        }
+
+        public static int Run(string[] args)
+        {
 			int ret = 0;
             Console.WriteLine("OCRPDF v1.00 -= Northwind Labs =-\r\n");
 

@@ -8,5 +8,6 @@ namespace LicenseHelper
         public const string Key2 = "LICENSE_KEY_PLACEHOLDER";
         public static Stream LStream = new MemoryStream(Convert.FromBase64String(Key));
         public static Stream LStream2 = new MemoryStream(Convert.FromBase64String(Key2));
+        static License() { } // no beforefieldinit: a bad key throws inside Main's try, not before it
     }
 }
