@@ -47,7 +47,7 @@ namespace OCRPDF
 
             img.Save(fileName2, jpgEncoder, myEncoderParameters);
 
-            ProcessStartInfo info = new ProcessStartInfo(@"Tesseract-OCR\\tesseract.exe");
+            ProcessStartInfo info = new ProcessStartInfo(@"Tesseract-OCR\tesseract.exe");
             info.WindowStyle = ProcessWindowStyle.Hidden;
             info.Arguments = "\"" + fileName2 + "\" \"" + fileName + "\" hocr";
             Console.WriteLine("args: " + info.Arguments);
