@@ -34,7 +34,7 @@ namespace OCRPDF
         {
             string tempPath = Path.GetTempPath();
 
-            string fileName2 = tempPath + "test" + DateTime.Now.ToString("ddHHmmssfff") + ".jpg";
+            string imageFileName = tempPath + "test" + DateTime.Now.ToString("ddHHmmssfff") + ".jpg";
             string fileName =
                 tempPath + "test" + DateTime.Now.ToString("ddHHmmssfff");
 
@@ -45,11 +45,11 @@ namespace OCRPDF
             System.Drawing.Imaging.EncoderParameter myEncoderParameter = new System.Drawing.Imaging.EncoderParameter(myEncoder, 100L);
             myEncoderParameters.Param[0] = myEncoderParameter;
 
-            img.Save(fileName2, jpgEncoder, myEncoderParameters);
+            img.Save(imageFileName, jpgEncoder, myEncoderParameters);
 
             ProcessStartInfo info = new ProcessStartInfo(@"Tesseract-OCR\tesseract.exe");
             info.WindowStyle = ProcessWindowStyle.Hidden;
-            info.Arguments = "\"" + fileName2 + "\" \"" + fileName + "\" hocr";
+            info.Arguments = "\"" + imageFileName + "\" \"" + fileName + "\" hocr";
             Console.WriteLine("args: " + info.Arguments);
             Process p = new Process();
             p.StartInfo = info;
@@ -58,15 +58,15 @@ namespace OCRPDF
             p.WaitForExit();
 
             StreamReader rdr = new StreamReader(fileName + ".html");
-            string test = rdr.ReadToEnd();
+            string hocr = rdr.ReadToEnd();
             rdr.Close();
 
-            if (File.Exists(fileName2))
-                File.Delete(fileName2);
+            if (File.Exists(imageFileName))
+                File.Delete(imageFileName);
             if (File.Exists(fileName + ".html"))
                 File.Delete(fileName + ".html");
 
-            return test;
+            return hocr;
         }
 
 
