@@ -45,18 +45,15 @@ namespace XLSToCSV
 
             if (xlsin != "" && csvout != "")
             {
-                String xlsfilename = xlsin;
-                String csvfilename = csvout;
-
                 result = 1;
 
                 try
                 {
-                    Workbook wb = new Workbook(xlsfilename);
+                    Workbook wb = new Workbook(xlsin);
                     Worksheet ws = wb.Worksheets[0];
                     TxtSaveOptions options = new TxtSaveOptions(SaveFormat.CSV);
                     options.Separator = '|';
-                    wb.Save(csvfilename, options);
+                    wb.Save(csvout, options);
                 }
                 catch (Exception e)
                 {

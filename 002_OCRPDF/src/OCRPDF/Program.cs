@@ -119,20 +119,18 @@ namespace OCRPDF
             if (inputFile != "" && outputFile != "" && type == "0" )
             {
                 Console.WriteLine("OCR");
-                string fileName = inputFile;
-                string newPDFName = outputFile;
                 ret = 1;
 
                 try
                 {
-					Aspose.Pdf.Document pdfDocument = new Aspose.Pdf.Document(fileName);
+					Aspose.Pdf.Document pdfDocument = new Aspose.Pdf.Document(inputFile);
 
                     pdfDocument.Convert(CallBackGetHocr);
 
 
 
                     //Save PDF Document
-                    pdfDocument.Save(newPDFName);
+                    pdfDocument.Save(outputFile);
                 }
                 catch (Exception e1)
                 {
@@ -150,8 +148,6 @@ namespace OCRPDF
             if (inputFile != "" && outputFile != "" && type == "1" )
             {
                 Console.WriteLine("OCR");
-                string fileName = inputFile;
-                string newPDFName = outputFile;
                 ret = 1;
 
                 try
@@ -159,7 +155,7 @@ namespace OCRPDF
                     System.IO.MemoryStream textStream = new System.IO.MemoryStream();
 
                     PdfExtractor extractor = new PdfExtractor();
-                    extractor.BindPdf(fileName);
+                    extractor.BindPdf(inputFile);
                     extractor.ExtractText();
                     extractor.GetText(textStream);
 
@@ -172,11 +168,11 @@ namespace OCRPDF
                     {
 
                         Console.WriteLine("OCR stage 2\n");
-                        Aspose.Pdf.Document pdfDocument = new Aspose.Pdf.Document(fileName);
+                        Aspose.Pdf.Document pdfDocument = new Aspose.Pdf.Document(inputFile);
                         Console.WriteLine("OCR stage 2..\n");
                         pdfDocument.Convert(CallBackGetHocr);
                         //Save PDF Document
-                        pdfDocument.Save(newPDFName);
+                        pdfDocument.Save(outputFile);
                     }
                 }
                 catch (Exception e1)
